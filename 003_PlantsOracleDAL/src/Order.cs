@@ -32,7 +32,7 @@ namespace Plants.OracleDAL
         /// <summary>
         /// Subtracts with no floor, so inventory can go negative when more is sold than is on hand.
         /// </summary>
-        private const string SQL_REMOVE_STOCK = "UPDATE INVENTORY SET QUANTITY = QUANTITY - :qty WHERE INVENTORYID = :itemid";
+        internal const string SQL_REMOVE_STOCK = "UPDATE INVENTORY SET QUANTITY = QUANTITY - :qty WHERE INVENTORYID = :itemid";
         /// <summary>
         /// Read after the stock removal in the same transaction, so QUANTITY here is already the
         /// reduced value.
@@ -113,9 +113,9 @@ namespace Plants.OracleDAL
                         int quantitytoorder = lineitem.Quantity;
 
 
-                        // Profit adds one unit's margin per line, ignoring Quantity: a line of 3
-                        // at price 10, cost 6 adds 4, not 12.
-                        profit = profit + lineitem.Price - lineitem.Cost;
+                        // Profit adds each line's margin times its quantity: a line of 3 at
+                        // price 10, cost 6 adds 12.
+                        profit = profit + (lineitem.Price - lineitem.Cost) * lineitem.Quantity;
                         lineitemparams[0].Value = lineitem.ItemId;
                         lineitemparams[1].Value = lineitem.Name;
                         lineitemparams[2].Value = lineitem.PkgInfo;
@@ -173,12 +173,12 @@ namespace Plants.OracleDAL
                         }
                         else
                         {
-                            // This branch holds only when oldinventory is negative, giving
-                            // quantity minus a negative: had 2, sold 5, so oldinventory is -3 and
-                            // 5 - (-3) = 8 is reordered.
+                            // This branch holds only when oldinventory is negative: the
+                            // shortfall is what the pre-sale stock could not cover, as in the
+                            // business layer: had 2, sold 5, so 5 - 2 = 3 is reordered.
                             if ((oldinventory + lineitem.Quantity) < lineitem.Quantity)
                             {
-                                newquantity = lineitem.Quantity - oldinventory;
+                                newquantity = lineitem.Quantity - (oldinventory + lineitem.Quantity);
                             }
                         }
 

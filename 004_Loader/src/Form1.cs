@@ -3,6 +3,8 @@ namespace Loader {
   using System.Windows.Forms;
   using System.Data;
   using System.Data.OracleClient;
+  using Plants.Model;
+  using Plants.OracleDAL;
 
 /// <summary>
 /// <para>A class to handle all the various database access routines</para>
