@@ -13,5 +13,5 @@ CREATE DATABASE PLANTS;
 CREATE USER IF NOT EXISTS 'PLANTS'@'%' IDENTIFIED BY 'YOUR_PASSWORD';
 GRANT ALL ON PLANTS.* TO 'PLANTS'@'%';
 SQL
-{ echo "SET SESSION sql_mode = 'ORACLE';"; cat "$here/../003_PlantsOracleDAL/sql/schema.sql"; } | mariadb PLANTS
+{ echo "SET SESSION sql_mode = 'ORACLE';"; cat "$here/../Plants.OracleDAL/sql/schema.sql"; } | mariadb PLANTS
 echo "database PLANTS ready on 127.0.0.1"
