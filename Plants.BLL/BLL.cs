@@ -14,17 +14,17 @@ namespace Plants.BLL
     {
         private readonly ICustomer dal = Plants.DALFactory.Customer.Create();
         
-		public Plants.Model.CustomerInfo validateUser(string email, string password)
+		public CustomerInfo validateUser(string email, string password)
 		{
 			return dal.validateUser(email,  password);
 		}
 		
-		public int insert(Plants.Model.CustomerInfo customer)
+		public int insert(CustomerInfo customer)
 		{
 			return dal.insert(customer);
 		}
 		
-		public int update(Plants.Model.CustomerInfo customer)
+		public int update(CustomerInfo customer)
 		{
 			// The return value of dal.update is not used; this method always returns 0.
 			dal.update(customer);
@@ -161,7 +161,6 @@ namespace Plants.BLL
         public ArrayList GetOrderLineItems() 
         {
             ArrayList lineItems = new ArrayList(); 
-            int i = 1;
             foreach (CartItemInfo item in _items) 
             {
                 // Every line gets its own current time, so lines of one order may carry slightly
@@ -170,7 +169,6 @@ namespace Plants.BLL
                     item.Quantity, item.Price, item.Cost, item.PkgInfo, 
                     System.DateTime.Now, item.Category);
                 lineItems.Add(lineItem);
-                i++;
             }
             return lineItems;
         }
@@ -241,7 +239,6 @@ namespace Plants.BLL
         /// <param name="lineitems">An array of LineItem objects containing the items to be removed from inventory.</param>
         public void takeStock(LineItemInfo[] lineitems)
         {
-            Plants.OracleDAL.Inventory dm = new Plants.OracleDAL.Inventory();
             foreach (LineItemInfo lineitem in lineitems)
             {
                 // Each line is handled on its own; a failure partway leaves earlier lines already
@@ -254,7 +251,7 @@ namespace Plants.BLL
         {
             Plants.OracleDAL.Inventory dm = new Plants.OracleDAL.Inventory();
             ProductInfo pi = this.getProductById(itemid);
-            int minthreshold = (int)pi.minThreshold;
+            int minthreshold = pi.minThreshold;
             int amounttoorder = 0;
             int amountdeficient = 0;
             // Shortfall is the part of the requested quantity stock cannot cover: stock 0 or less

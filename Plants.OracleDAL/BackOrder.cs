@@ -140,17 +140,14 @@ namespace Plants.OracleDAL
             OracleParameter parm1 = new OracleParameter(PARM_INVENTORYID, OracleType.Int32, 10);
             parm1.Value = itemid;
 
-            string connstr = Util.ORA_CONN_STRING;
-            CommandType cmdtype = CommandType.Text;
-            string sql = SQL_GET_BACKORDER_BYINVIDANDSTATUSORDER;
-            using (OracleDataReader dr = OraHelper.ExecuteReader(connstr, cmdtype, sql, parm1))
+            using (OracleDataReader dr = OraHelper.ExecuteReader(Util.ORA_CONN_STRING, CommandType.Text, SQL_GET_BACKORDER_BYINVIDANDSTATUSORDER, parm1))
             {
                 if (dr.HasRows)
                 {
 
                     dr.Read();
                     object odate;
-                    object supplierorderid; 
+                    string supplierorderid;
                     // ORDERDATE may be NULL or unreadable; any read failure leaves the order date
                     // null.
                     try
@@ -170,7 +167,7 @@ namespace Plants.OracleDAL
 
                     // LOWDATE is read without a null check, so a row with NULL there makes this
                     // throw.
-                    BackOrderInfo backorder = new BackOrderInfo(dr.GetInt32(0), dr.GetInt32(1), dr.GetInt32(2), dr.GetString(3), dr.GetDateTime(4), odate, (string)supplierorderid);
+                    BackOrderInfo backorder = new BackOrderInfo(dr.GetInt32(0), dr.GetInt32(1), dr.GetInt32(2), dr.GetString(3), dr.GetDateTime(4), odate, supplierorderid);
                     return backorder;
                 }
                 return null;

@@ -110,9 +110,6 @@ namespace Plants.OracleDAL
                     foreach (LineItemInfo lineitem in order.LineItems)
                     {
 
-                        int quantitytoorder = lineitem.Quantity;
-
-
                         // Profit adds each line's margin times its quantity: a line of 3 at
                         // price 10, cost 6 adds 12.
                         profit = profit + (lineitem.Price - lineitem.Cost) * lineitem.Quantity;
