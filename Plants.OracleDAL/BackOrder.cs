@@ -52,24 +52,24 @@ namespace Plants.OracleDAL
         /// </summary>
         public int createBackOrderAdoTx(OracleTransaction trans, BackOrderInfo backorder)
         {
-            int orderid;
+            int backorderid;
             // The scalar is read on this separate connection, outside trans; sequence values are
             // not rolled back either way.
             OracleConnection myConnection = new OracleConnection(Util.ORA_CONN_STRING);
-            orderid = Convert.ToInt32(OraHelper.ExecuteScalar(myConnection, CommandType.Text, SQL_GET_BACKORDERID));
+            backorderid = Convert.ToInt32(OraHelper.ExecuteScalar(myConnection, CommandType.Text, SQL_GET_BACKORDERID));
             myConnection.Close();
             OracleParameter[] parms = GetBackOrderParameters();
 
             // Indices follow the array order of GetBackOrderParameters: id, item, quantity,
             // status, low date.
-            parms[0].Value = orderid;
+            parms[0].Value = backorderid;
             parms[1].Value = backorder.inventoryid;
             parms[2].Value = backorder.quantity;
             parms[3].Value = backorder.status;
             parms[4].Value = backorder.lowdate;
             OraHelper.ExecuteNonQuery(trans, CommandType.Text, SQL_INSERT_BACKORDER, parms);
 
-            return (orderid);
+            return (backorderid);
         }
 
         /// <summary>
@@ -77,21 +77,21 @@ namespace Plants.OracleDAL
         /// </summary>
         public int createBackOrder(BackOrderInfo backorder)
         {
-            int orderid;
+            int backorderid;
             using (OracleConnection myConnection = new OracleConnection(Util.ORA_CONN_STRING))
             {
                 myConnection.Open();
-                orderid = Convert.ToInt32(OraHelper.ExecuteScalar(myConnection, CommandType.Text, SQL_GET_BACKORDERID));
+                backorderid = Convert.ToInt32(OraHelper.ExecuteScalar(myConnection, CommandType.Text, SQL_GET_BACKORDERID));
                 OracleParameter[] parms = GetBackOrderParameters();
 
-                parms[0].Value = orderid;
+                parms[0].Value = backorderid;
                 parms[1].Value = backorder.inventoryid;
                 parms[2].Value = backorder.quantity;
                 parms[3].Value = backorder.status;
                 parms[4].Value = backorder.lowdate;
                 OraHelper.ExecuteNonQuery(myConnection, CommandType.Text, SQL_INSERT_BACKORDER, parms);
             }
-            return (orderid);
+            return (backorderid);
         }
 
         /// <summary>

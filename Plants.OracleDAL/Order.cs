@@ -153,37 +153,37 @@ namespace Plants.OracleDAL
 
                         int minthreshold = dr.GetInt32(1);
                         int maxthreshold = dr.GetInt32(2);
-                        int oldinventory = dr.GetInt32(0);
+                        int remaininginventory = dr.GetInt32(0);
 
                         dr.Close();
                         myCommand.Dispose();
                         int amounttoorder = 0;
 
-                        int newquantity = 0;
-                        // oldinventory is the post-sale quantity. If quantity is positive this sum
+                        int amountdeficient = 0;
+                        // remaininginventory is the post-sale quantity. If quantity is positive this sum
                         // is just the pre-sale stock; when it is below 1, the full sold quantity
-                        // is reordered. Example: had 0, sold 3, so oldinventory is -3, sum is 0
+                        // is reordered. Example: had 0, sold 3, so remaininginventory is -3, sum is 0
                         // and 3 is reordered.
-                        if ((oldinventory + lineitem.Quantity) < 1)
+                        if ((remaininginventory + lineitem.Quantity) < 1)
                         {
-                            newquantity = lineitem.Quantity;
+                            amountdeficient = lineitem.Quantity;
                         }
                         else
                         {
-                            // This branch holds only when oldinventory is negative: the
+                            // This branch holds only when remaininginventory is negative: the
                             // shortfall is what the pre-sale stock could not cover, as in the
                             // business layer: had 2, sold 5, so 5 - 2 = 3 is reordered.
-                            if ((oldinventory + lineitem.Quantity) < lineitem.Quantity)
+                            if ((remaininginventory + lineitem.Quantity) < lineitem.Quantity)
                             {
-                                newquantity = lineitem.Quantity - (oldinventory + lineitem.Quantity);
+                                amountdeficient = lineitem.Quantity - (remaininginventory + lineitem.Quantity);
                             }
                         }
 
-                        // With stock still at or above zero after the sale, newquantity stays 0
+                        // With stock still at or above zero after the sale, amountdeficient stays 0
                         // and only the max threshold (or existing amount) is ordered.
-                        if (oldinventory < minthreshold)
+                        if (remaininginventory < minthreshold)
                         {
-                            amounttoorder = newquantity;
+                            amounttoorder = amountdeficient;
 
                             OracleParameter parm2 = new OracleParameter(PARM_ITEM_ID, OracleType.Number, 10);
                             parm2.Value = lineitem.ItemId;
